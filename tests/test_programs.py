@@ -61,7 +61,7 @@ def test_availability_stores_new_york_hour_and_weekday_then_error(tmp_path):
     finally:
         server.kill()
     values = stored(tmp_path, "software/pelnolor")
-    assert (values["ModAvailability"], values["DOW"].strip()) in {
+    assert (values["ModAvailability"], values["DOW"]) in {
         (t.strftime("%H"), str(t.isoweekday() % 7)) for t in (before, after)}
 
     run(tmp_path, "mono", CHECK, http_proxy=f"http://127.0.0.1:{free_port()}")

@@ -40,7 +40,7 @@ namespace AvailabilityCheck
                 // Offset 13 skips the twelve-character label and its space.
                 int strStart2 = webData.IndexOf("day_of_week:", StringComparison.Ordinal) + 13;
                 int strEnd2 = webData.IndexOf("day_of_year", StringComparison.Ordinal);
-                string dow = webData.Substring(strStart2, strEnd2 - strStart2);
+                string dow = webData.Substring(strStart2, strEnd2 - strStart2).Trim();
 
                 regSubKey.SetValue(SubKey, time.Substring(0, 2));
                 regSubKey.SetValue(SubKey2, dow);

@@ -36,6 +36,7 @@ namespace FindCSSPath
 
             // Children holds a string array of key names, each a subkey under ChildrenPath.
             var children = (string[])openSubKey.GetValue("Children");
+            openSubKey.Close();
             foreach (var s in children)
             {
                 var openChildSubKey = Registry.CurrentUser.OpenSubKey($"{ChildrenPath}{s}");
@@ -45,6 +46,7 @@ namespace FindCSSPath
                 }
 
                 var mexe = (string)openChildSubKey.GetValue("MatchedExeFullPath");
+                openChildSubKey.Close();
                 // Contains also matches any longer path holding this folder and executable; the
                 // first matching child wins.
                 if (mexe == null || !mexe.Contains(@"Counter-Strike Source\hl2.exe"))
