@@ -7,8 +7,8 @@ namespace AvailabilityCheck
     internal static class Program
     {
         private const string ApiAddress = "http://worldtimeapi.org/api/timezone/America/New_York.txt";
-        private const string SubKey = "ModAvailability";
-        private const string SubKey2 = "DOW";
+        private const string HourValueName = "ModAvailability";
+        private const string DayOfWeekValueName = "DOW";
 
         private static void Main(string[] args)
         {
@@ -42,13 +42,13 @@ namespace AvailabilityCheck
                 int strEnd2 = webData.IndexOf("day_of_year", StringComparison.Ordinal);
                 string dow = webData.Substring(strStart2, strEnd2 - strStart2).Trim();
 
-                regSubKey.SetValue(SubKey, time.Substring(0, 2));
-                regSubKey.SetValue(SubKey2, dow);
+                regSubKey.SetValue(HourValueName, time.Substring(0, 2));
+                regSubKey.SetValue(DayOfWeekValueName, dow);
             }
             catch (Exception ex)
             {
                 // Only the hour value is replaced here, so DOW keeps its earlier value.
-                regSubKey.SetValue(SubKey, "ERROR");
+                regSubKey.SetValue(HourValueName, "ERROR");
             }
 
             Environment.Exit(0);
