@@ -45,16 +45,16 @@ namespace FindCSSPath
                     continue;
                 }
 
-                var mexe = (string)openChildSubKey.GetValue("MatchedExeFullPath");
+                var matchedExe = (string)openChildSubKey.GetValue("MatchedExeFullPath");
                 openChildSubKey.Close();
                 // Contains also matches any longer path holding this folder and executable; the
                 // first matching child wins.
-                if (mexe == null || !mexe.Contains(@"Counter-Strike Source\hl2.exe"))
+                if (matchedExe == null || !matchedExe.Contains(@"Counter-Strike Source\hl2.exe"))
                 {
                     continue;
                 }
 
-                path = mexe;
+                path = matchedExe;
                 break;
             }
 
